@@ -14,9 +14,7 @@ using Torvoza.Controls;
 using System.IO;
 using NPOI.HSSF.UserModel;
 using NPOI.SS.UserModel;
-using Torvoza.Eip.LanguageManager;
 using Torvoza.Fgs.Agent;
-using Torvoza.Eip.AccessRightManager;
 using Torvoza.Eip.BusinessControl;
 using Torvoza.Core;
 
