@@ -4,6 +4,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Data;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
@@ -63,6 +64,21 @@ namespace DevExpress.XtraGrid
 
         /// <summary>数据源的列表（DataTable 为其 DefaultView）</summary>
         internal IBindingList List => (IBindingList)((DataSource as IListSource)?.GetList() ?? DataSource);
+
+        /// <summary>离开一行前先结束编辑并验证该行（Mono 的 DataGridView 不引发 RowValidating）</summary>
+        protected override bool SetCurrentCellAddressCore(int columnIndex, int rowIndex, bool setAnchorCellAddress, bool validateCurrentCell, bool throughMouseClick)
+        {
+            if (rowIndex != CurrentCellAddress.Y && rowIndex >= 0 && CurrentCellAddress.Y >= 0 && !IsBinding)
+            {
+                DataGridViewCellCancelEventArgs e = new DataGridViewCellCancelEventArgs(CurrentCellAddress.X, CurrentCellAddress.Y);
+                if (IsCurrentCellInEditMode && !EndEdit())
+                    return false;
+                OnRowValidating(e);
+                if (e.Cancel)
+                    return false;
+            }
+            return base.SetCurrentCellAddressCore(columnIndex, rowIndex, setAnchorCellAddress, validateCurrentCell, throughMouseClick);
+        }
 
         protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
         {
@@ -233,7 +249,7 @@ namespace DevExpress.XtraGrid.Views.Grid
 
         private void Grid_RowValidating(object sender, DataGridViewCellCancelEventArgs e)
         {
-            if (!OptionsBehavior.Editable || ValidateRow == null || e.RowIndex < 0 || e.RowIndex >= RowCount)
+            if (!OptionsBehavior.Editable || ValidateRow == null)
                 return;
             ValidateRowEventArgs args = new ValidateRowEventArgs();
             ValidateRow(this, args);
@@ -301,13 +317,18 @@ namespace DevExpress.XtraGrid.Views.Grid
         /// <summary>在末尾新增一行并定位到该行</summary>
         public void AddNewRow()
         {
-            (GridControl.List.AddNew() as IEditableObject)?.EndEdit();
+            DataTable table = ((DataView)GridControl.List).Table;
+            table.Rows.Add(table.NewRow());
             FocusedRowHandle = RowCount - 1;
         }
 
         public void DeleteRow(int rowHandle)
         {
+            int column = GridControl.CurrentCellAddress.X;
+            GridControl.CurrentCell = null;
             GridControl.List.RemoveAt(rowHandle);
+            if (RowCount > 0)
+                GridControl.CurrentCell = GridControl[Math.Max(column, 0), Math.Min(rowHandle, RowCount - 1)];
         }
 
         public void BestFitColumns()
@@ -383,6 +404,12 @@ namespace DevExpress.XtraGrid.Columns
         private RepositoryItemComboBox ComboBox => (OwningColumn as GridColumn)?.ColumnEdit as RepositoryItemComboBox;
 
         public override Type EditType => ComboBox != null ? typeof(ComboBoxEdit) : base.EditType;
+
+        /// <summary>空文字存为空值</summary>
+        public override object ParseFormattedValue(object formattedValue, DataGridViewCellStyle cellStyle, TypeConverter formattedValueTypeConverter, TypeConverter valueTypeConverter)
+        {
+            return Equals(formattedValue, "") ? DBNull.Value : base.ParseFormattedValue(formattedValue, cellStyle, formattedValueTypeConverter, valueTypeConverter);
+        }
 
         public override void InitializeEditingControl(int rowIndex, object initialFormattedValue, DataGridViewCellStyle dataGridViewCellStyle)
         {

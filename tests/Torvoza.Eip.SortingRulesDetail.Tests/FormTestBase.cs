@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using DevExpress.XtraBars;
 using Torvoza.Controls;
@@ -36,28 +38,24 @@ namespace Torvoza.Eip.Tests
         protected BarItem Item(ToolbarItems item) => Form.Controls.OfType<Bar>().SelectMany(b => b.Items.OfType<BarItem>()).Single(i => i.Name == item.ToString());
 
         /// <summary>
-        /// 执行 action，期间弹出的对话框交给 answer 处理（返回 true 表示已处理并关闭）
+        /// 执行 action，期间弹出的对话框以 result 关闭，返回各对话框的文字
         /// </summary>
-        protected static void WithDialogs(Action action, Func<Form, bool> answer)
+        protected static List<string> Answer(Action action, DialogResult result = DialogResult.OK)
         {
+            List<string> texts = new List<string>();
             Timer timer = new Timer { Interval = 50 };
             timer.Tick += (s, e) =>
             {
                 Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal);
-                if (dialog != null && answer(dialog))
-                    dialog.Close();
+                if (dialog == null)
+                    return;
+                texts.Add((string)dialog.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(dialog) ?? dialog.Text);
+                dialog.DialogResult = result;
             };
             timer.Start();
             try { action(); }
             finally { timer.Dispose(); }
-        }
-
-        /// <summary>
-        /// 消息框的文字
-        /// </summary>
-        protected static string MessageText(Form dialog)
-        {
-            return (string)dialog.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)?.GetValue(dialog);
+            return texts;
         }
 
         public void Dispose()

@@ -17,6 +17,7 @@ namespace Torvoza.Fgs.Agent
         {
             DataSet ds = new DataSet();
             ds.ReadXml(DataFile, XmlReadMode.ReadSchema);
+            ds.AcceptChanges();
             return ds;
         }
 
