@@ -38,9 +38,9 @@ namespace Torvoza.Eip.Tests
         protected BarItem Item(ToolbarItems item) => Form.Controls.OfType<Bar>().SelectMany(b => b.Items.OfType<BarItem>()).Single(i => i.Name == item.ToString());
 
         /// <summary>
-        /// 执行 action，期间弹出的对话框以 result 关闭，返回各对话框的文字
+        /// 执行 action，期间弹出的对话框先交给 fill 填写，再以 result 关闭，返回各对话框的文字
         /// </summary>
-        protected static List<string> Answer(Action action, DialogResult result = DialogResult.OK)
+        protected static List<string> Answer(Action action, DialogResult result = DialogResult.OK, Action<Form> fill = null)
         {
             List<string> texts = new List<string>();
             Timer timer = new Timer { Interval = 50 };
@@ -50,7 +50,9 @@ namespace Torvoza.Eip.Tests
                 if (dialog == null)
                     return;
                 texts.Add((string)dialog.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(dialog) ?? dialog.Text);
-                dialog.DialogResult = result;
+                fill?.Invoke(dialog);
+                if (result != DialogResult.None)
+                    dialog.DialogResult = result;
             };
             timer.Start();
             try { action(); }
