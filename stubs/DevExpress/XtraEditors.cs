@@ -86,6 +86,7 @@ namespace DevExpress.XtraEditors
             _Properties = null;
             Items.Clear();
             Items.AddRange(properties.Items.ToArray());
+            DropDownWidth = 150;
             Text = Convert.ToString(value);
             _Properties = properties;
         }

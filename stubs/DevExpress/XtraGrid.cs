@@ -5,7 +5,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data;
-using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using DevExpress.Utils;
@@ -194,11 +193,7 @@ namespace DevExpress.XtraGrid.Views.Grid
             set { GridControl.CurrentCell = GridControl.Rows[value].Cells[Math.Max(GridControl.CurrentCellAddress.X, 0)]; }
         }
 
-        public GridColumn FocusedColumn
-        {
-            get { return GridControl.CurrentCell?.OwningColumn as GridColumn; }
-            set { GridControl.CurrentCell = GridControl.Rows[FocusedRowHandle].Cells[value.Index]; }
-        }
+        public GridColumn FocusedColumn => GridControl.CurrentCell?.OwningColumn as GridColumn;
 
         /// <summary>当前编辑器的值</summary>
         public object EditingValue

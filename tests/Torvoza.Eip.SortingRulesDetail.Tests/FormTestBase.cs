@@ -8,6 +8,7 @@ using DevExpress.XtraBars;
 using Torvoza.Controls;
 using Torvoza.Core;
 using Torvoza.Eip;
+using Xunit;
 
 namespace Torvoza.Eip.Tests
 {
@@ -17,10 +18,28 @@ namespace Torvoza.Eip.Tests
     public abstract class FormTestBase : IDisposable
     {
         protected SortingRulesDetailForm Form;
+        private readonly Timer _DialogTimer = new Timer { Interval = 50 };
+        private readonly List<string> _Unexpected = new List<string>();
+        private List<string> _Texts;
+        private DialogResult _Result = DialogResult.OK;
+        private Action<Form> _Fill;
 
         protected FormTestBase()
         {
             File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "EipData.xml"), Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TestData.xml"), true);
+            _Texts = _Unexpected;
+            //弹出的对话框：记下文字，交给 _Fill 填写，再以 _Result 关闭
+            _DialogTimer.Tick += (s, e) =>
+            {
+                Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal);
+                if (dialog == null)
+                    return;
+                _Texts.Add((string)dialog.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(dialog) ?? dialog.Text);
+                _Fill?.Invoke(dialog);
+                if (_Result != DialogResult.None)
+                    dialog.DialogResult = _Result;
+            };
+            _DialogTimer.Start();
         }
 
         protected void Open(string userId)
@@ -40,29 +59,21 @@ namespace Torvoza.Eip.Tests
         /// <summary>
         /// 执行 action，期间弹出的对话框先交给 fill 填写，再以 result 关闭，返回各对话框的文字
         /// </summary>
-        protected static List<string> Answer(Action action, DialogResult result = DialogResult.OK, Action<Form> fill = null)
+        protected List<string> Answer(Action action, DialogResult result = DialogResult.OK, Action<Form> fill = null)
         {
-            List<string> texts = new List<string>();
-            Timer timer = new Timer { Interval = 50 };
-            timer.Tick += (s, e) =>
-            {
-                Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal);
-                if (dialog == null)
-                    return;
-                texts.Add((string)dialog.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(dialog) ?? dialog.Text);
-                fill?.Invoke(dialog);
-                if (result != DialogResult.None)
-                    dialog.DialogResult = result;
-            };
-            timer.Start();
+            List<string> texts = _Texts = new List<string>();
+            _Result = result;
+            _Fill = fill;
             try { action(); }
-            finally { timer.Dispose(); }
+            finally { _Texts = _Unexpected; _Result = DialogResult.OK; _Fill = null; }
             return texts;
         }
 
         public void Dispose()
         {
+            _DialogTimer.Dispose();
             Form?.Dispose();
+            Assert.Empty(_Unexpected);
         }
     }
 }
