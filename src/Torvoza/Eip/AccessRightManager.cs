@@ -31,7 +31,7 @@ namespace Torvoza.Eip
         public static bool IsHaveRight(string moduleName, string right)
         {
             DataTable dt = Generic.GetTableData("UserRight");
-            return dt.Select(string.Format("UserID = '{0}' AND Module = '{1}' AND [Right] = '{2}'", GlobalObject.UserID, moduleName, right)).Length > 0;
+            return dt.Select(Generic.Equal("UserID", GlobalObject.UserID) + " AND " + Generic.Equal("Module", moduleName) + " AND " + Generic.Equal("[Right]", right)).Length > 0;
         }
     }
 }
