@@ -5,7 +5,7 @@ using System.Windows.Forms;
 
 namespace DevExpress.XtraBars
 {
-    public enum BarButtonStyle { Default, DropDown }
+    public enum BarButtonStyle { Default }
     public enum BarItemVisibility { Always, Never }
 
     public delegate void ItemClickEventHandler(object sender, ItemClickEventArgs e);

@@ -82,9 +82,8 @@ namespace Torvoza.Eip.BusinessControl
         {
             gv.RowCellStyle += (sender, e) =>
             {
-                string filter = Generic.Equal("Goods_No", gv.GetRowCellValue(e.RowHandle, "Goods_no")) + " AND " + Generic.Equal("ColorID", gv.GetRowCellValue(e.RowHandle, "ColorID"))
-                    + " AND " + Generic.Equal("Long", gv.GetRowCellValue(e.RowHandle, "Long")) + " AND " + Generic.Equal("FieldName", e.Column.FieldName);
-                if (dtGoodsSizeCancel.Select(filter).Length > 0)
+                if (dtGoodsSizeCancel.Select(SizeCancelFilter(gv.GetRowCellValue(e.RowHandle, "Goods_no"), gv.GetRowCellValue(e.RowHandle, "ColorID"),
+                    gv.GetRowCellValue(e.RowHandle, "Long"), e.Column.FieldName)).Length > 0)
                     e.Appearance.BackColor = SizeCancelColor;
             };
         }
@@ -110,8 +109,15 @@ namespace Torvoza.Eip.BusinessControl
         {
             DataSet data = Generic.LoadData();
             DataRow drSize = data.Tables["DictSize"].Select(Generic.Equal("Size_Class", sizeClass) + " AND " + Generic.Equal("Size", size)).FirstOrDefault();
-            return drSize != null && data.Tables["GoodsSizeCancelDetail"].Select(Generic.Equal("Goods_No", goodsNo) + " AND " + Generic.Equal("ColorID", colorID)
-                + " AND " + Generic.Equal("Long", goodsLong) + " AND " + Generic.Equal("FieldName", drSize["FieldName"])).Length > 0;
+            return drSize != null && data.Tables["GoodsSizeCancelDetail"].Select(SizeCancelFilter(goodsNo, colorID, goodsLong, drSize["FieldName"])).Length > 0;
+        }
+
+        /// <summary>
+        /// 停用尺码表（GoodsSizeCancelDetail）的筛选条件
+        /// </summary>
+        private static string SizeCancelFilter(object goodsNo, object colorID, object goodsLong, object fieldName)
+        {
+            return Generic.Equal("Goods_No", goodsNo) + " AND " + Generic.Equal("ColorID", colorID) + " AND " + Generic.Equal("Long", goodsLong) + " AND " + Generic.Equal("FieldName", fieldName);
         }
 
         /// <summary>
