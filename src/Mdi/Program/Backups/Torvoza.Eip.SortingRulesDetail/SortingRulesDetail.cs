@@ -297,12 +297,13 @@ namespace Torvoza.Eip
                     }
                     if (importType == 0)
                     {
-                        if (dtSource.AsEnumerable().Where(r => ConvertService.ConvertToString(r["CustomerSort"]) == ConvertService.ConvertToString(dr["店铺类型"])
+                        DataRow drSize = GenericCommon.GetDataRowByDataTableSelect(Generic.GetTableData("DictSize"), "Size = '" + ConvertService.ConvertToString(dr["尺码"]) + "'");
+                        if (drSize != null && dtSource.AsEnumerable().Where(r => ConvertService.ConvertToString(r["CustomerSort"]) == ConvertService.ConvertToString(dr["店铺类型"])
                             && ConvertService.ConvertToString(r["Region"]) == ConvertService.ConvertToString(dr["区域"])
                             && ConvertService.ConvertToString(r["Goods_no"]) == ConvertService.ConvertToString(dr["货号"])
                             && ConvertService.ConvertToString(r["ColorID"]) == ConvertService.ConvertToString(dr["颜色"])
                             && ConvertService.ConvertToString(r["Long"]) == ConvertService.ConvertToString(dr["内长"])
-                            && ConvertService.ConvertToString(ConvertService.ConvertToString(dr["尺码"])) == ConvertService.ConvertToString(dr["数量"])).Count() > 0)
+                            && ConvertService.ConvertToString(r[ConvertService.ConvertToString(drSize["FieldName"])]) == ConvertService.ConvertToString(dr["数量"])).Count() > 0)
                         {
                             AddErrorRow(dtError, dr, "该分货规则已存在");
                             continue;
