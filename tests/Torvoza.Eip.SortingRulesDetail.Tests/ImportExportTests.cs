@@ -120,8 +120,8 @@ namespace Torvoza.Eip.Tests
             List<string> rows = Enumerable.Range(0, sheet.LastRowNum + 1).Select(i => string.Join(" ", sheet.GetRow(i).Cells.Select(c => c.StringCellValue))).ToList();
             Assert.Equal(string.Join(" ", Header), rows[0]);
             Assert.Equal(11, rows.Count);
-            Assert.Equal("直营店 华东 A1001 男装T恤 C01 白色 72 S1 1", rows[1]);
-            Assert.Equal("加盟店 华南 A1002 男装衬衫 C04 灰色 76 S2 1", rows[5]);
+            Assert.Equal("直营店 华东 A1001 男装T恤 C01 白色 72 S 1", rows[1]);
+            Assert.Equal("加盟店 华南 A1002 男装衬衫 C04 灰色 76 M 1", rows[5]);
             Assert.Equal("clerk", LogUser("竖排导出"));
         }
     }

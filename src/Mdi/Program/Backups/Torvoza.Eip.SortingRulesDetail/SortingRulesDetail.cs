@@ -120,7 +120,7 @@ namespace Torvoza.Eip
                             dtr["颜色"] = ConvertService.ConvertToString(r["ColorID"]);
                             dtr["颜色说明"] = ConvertService.ConvertToString(r["Color"]);
                             dtr["内长"] = ConvertService.ConvertToString(r["Long"]);
-                            dtr["尺码"] = "S" + i.ToString();
+                            dtr["尺码"] = Goods.GetGoodsSizeList(ConvertService.ConvertToString(r["Goods_no"])).ElementAtOrDefault(i - 1);
                             dtr["数量"] = ConvertService.ConvertToString(r["S" + i.ToString()]);
                             dt.Rows.Add(dtr);
                         }
