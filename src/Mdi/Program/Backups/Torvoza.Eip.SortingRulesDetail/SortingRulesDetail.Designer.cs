@@ -111,7 +111,7 @@ namespace Torvoza.Eip
             this.Controls.Add(this.dgSortingRulesDetail);
             this.Name = "SortingRulesDetailForm";
             this.Text = "渠道分货规则";
-            this.Load += new System.EventHandler(this.SortingByPartRulesDetailForm_Load);
+            this.Load += new System.EventHandler(this.SortingRulesDetailForm_Load);
             ((System.ComponentModel.ISupportInitialize)(this.popupMenuContext)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.dgSortingRulesDetail)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.gvSortingRulesDetail)).EndInit();

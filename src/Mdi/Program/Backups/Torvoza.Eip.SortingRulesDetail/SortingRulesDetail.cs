@@ -62,7 +62,7 @@ namespace Torvoza.Eip
             //事件
             _BarManager.GetBarItem(ToolbarItems.Save).ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(ToolbarSave_Click);
             _BarManager.GetBarItem(ToolbarItems.Cancel).ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(ToolbarCancel_Click);
-            _BarManager.GetBarItem(ToolbarItems.Modify).ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(ToolbarNew_Click);
+            _BarManager.GetBarItem(ToolbarItems.Modify).ItemClick += new DevExpress.XtraBars.ItemClickEventHandler(ToolbarModify_Click);
             _BarManager.GetBarItem(ToolbarItems.Modify).Caption = LanguageManager.GetLanguage("", "Eidt", "编辑(&E)");
 
             ((DevExpress.XtraBars.BarButtonItem)_BarManager.GetBarItem(ToolbarItems.Export)).DropDownControl = null;
@@ -533,7 +533,7 @@ namespace Torvoza.Eip
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void ToolbarNew_Click(object sender, DevExpress.XtraBars.ItemClickEventArgs e)
+        private void ToolbarModify_Click(object sender, DevExpress.XtraBars.ItemClickEventArgs e)
         {
             CurrentEditStatus = EditStatus.Modify;
             SetControlStatus(CurrentEditStatus);//把编辑控件设为可用状态
@@ -561,7 +561,7 @@ namespace Torvoza.Eip
             }
             _BarManager.GetBarItem(ToolbarItems.Export).Enabled = true;
         }
-        private void SortingByPartRulesDetailForm_Load(object sender, EventArgs e)
+        private void SortingRulesDetailForm_Load(object sender, EventArgs e)
         {
             ToolbarSetting();
             SetControlStatus(CurrentEditStatus);
@@ -766,15 +766,15 @@ namespace Torvoza.Eip
             }
             //2类
             RepositoryItemComboBox ricbLong = new RepositoryItemComboBox();
-            string[] sizeList = BusinessCommon.GoodsGetLongList(goods_No);
+            string[] longList = BusinessCommon.GoodsGetLongList(goods_No);
             ricbLong.SelectedIndexChanged += new EventHandler(ricbLong_SelectedIndexChanged);
             gvSortingRulesDetail.Columns["Long"].ColumnEdit = ricbLong;
             ricbLong.TextEditStyle = DevExpress.XtraEditors.Controls.TextEditStyles.DisableTextEditor;
-            if (sizeList.Length != 0)
+            if (longList.Length != 0)
             {
-                for (int i = 0; i < sizeList.Length; i++)
+                for (int i = 0; i < longList.Length; i++)
                 {
-                    ricbLong.Items.Add(sizeList[i]);
+                    ricbLong.Items.Add(longList[i]);
                 }
             }
         }
