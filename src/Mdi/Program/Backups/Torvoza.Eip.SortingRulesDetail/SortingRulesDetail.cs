@@ -157,7 +157,6 @@ namespace Torvoza.Eip
                 byte[] data = ms.ToArray();
                 fs.Write(data, 0, data.Length);
                 fs.Flush();
-                data = null;
             }
             BusinessCommon.RecordOperateLogData(0, FileName, ModuleName, "竖排导出", "", "");
         }
@@ -399,7 +398,7 @@ namespace Torvoza.Eip
                         if (drSizeType != null)
                         {
                             strSizeValue = drSizeType["FieldName"].ToString();
-                            drSave[ConvertService.ConvertToString(strSizeValue)] = ConvertService.ConvertToString(dr["数量"]);
+                            drSave[strSizeValue] = ConvertService.ConvertToString(dr["数量"]);
                         }
                         else
                         {
@@ -628,11 +627,9 @@ namespace Torvoza.Eip
             DataTable dtSizeClass = new DataTable("DictSize");
             int maxColCount = CacheManager.MaxSizeCount;
             dtSizeClass.Columns.Add("Size_Class", typeof(string));
-            string unionStr = "";
             for (int j = 1; j <= maxColCount; j++)
             {
-                DataColumn colSize = dtSizeClass.Columns.Add("S" + j.ToString(), typeof(string));
-                unionStr = unionStr + "+S" + j.ToString();
+                dtSizeClass.Columns.Add("S" + j.ToString(), typeof(string));
             }
             string strFieldName = "";
             DataRow drSize_Class = null;
@@ -750,7 +747,6 @@ namespace Torvoza.Eip
         /// <param name="goods_No"></param>
         private void InitEditors(string goods_No)
         {
-            string goodsNo = ConvertService.ConvertToString(gvSortingRulesDetail.GetFocusedRowCellValue("Goods_no"));
             //1类
             RepositoryItemComboBox ricbColor = new RepositoryItemComboBox();
             DataTable dt = BusinessCommon.GoodsGetColorList(goods_No);
@@ -780,11 +776,9 @@ namespace Torvoza.Eip
         }
         private void ricbLong_SelectedIndexChanged(object sender, EventArgs e)
         {
-            string longValue = ((ComboBoxEdit)sender).Text;
         }
         private void ricbSize_SelectedIndexChanged(object sender, EventArgs e)
         {
-            string sizeValue = ((ComboBoxEdit)sender).Text;
         }
         private void ricbColor_SelectedIndexChanged(object sender, EventArgs e)
         {
@@ -829,7 +823,7 @@ namespace Torvoza.Eip
             int iRowIndex = GenericCommon.GridViewCheckRecordExist(new string[] { "CustomerSort", "Goods_no", "ColorID", "Long", "Region" }, new object[] { strCustomerSort, strGoodsNo, strColorID, strLong, strRegion }, gvSortingRulesDetail);
             if (iRowIndex != -1)
             {
-                BusinessCommon.ShowMessage(LanguageManager.GetLanguage("", "", "店铺类别、区域、货号、颜色、内长存在重复行" + ConvertService.ConvertToInt(iRowIndex + 1).ToString() + "，请检查！"));
+                BusinessCommon.ShowMessage(LanguageManager.GetLanguage("", "", "店铺类别、区域、货号、颜色、内长存在重复行" + (iRowIndex + 1).ToString() + "，请检查！"));
                 e.Valid = false;
                 e.ErrorText = "店铺类别、区域、货号、颜色、内长存在重复行，请检查！";
             }
