@@ -747,7 +747,7 @@ namespace Torvoza.Eip
         /// <param name="goods_No"></param>
         private void InitEditors(string goods_No)
         {
-            //1类
+            //颜色
             RepositoryItemComboBox ricbColor = new RepositoryItemComboBox();
             DataTable dt = BusinessCommon.GoodsGetColorList(goods_No);
             ricbColor.SelectedIndexChanged += new EventHandler(ricbColor_SelectedIndexChanged);
@@ -760,7 +760,7 @@ namespace Torvoza.Eip
                     ricbColor.Items.Add(dr["ColorID"]?.ToString() + ":" + dr["Color"]?.ToString());
                 }
             }
-            //2类
+            //内长
             RepositoryItemComboBox ricbLong = new RepositoryItemComboBox();
             string[] longList = BusinessCommon.GoodsGetLongList(goods_No);
             ricbLong.SelectedIndexChanged += new EventHandler(ricbLong_SelectedIndexChanged);
